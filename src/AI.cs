@@ -154,9 +154,7 @@ public class AI : Player {
 		//Both will never be in the same position, so there are 2 cases and then we assume the nearest hole will do for us.
 		if (ball == null) {
 			if (balls.Count > 0) {
-				// The integer Random.Range excludes its upper bound, so the last ball in the list
-				// is never picked here.
-				ball = balls[Random.Range(0, balls.Count - 1)];
+				ball = balls[Random.Range(0, balls.Count)];
 			} else {
 				if (m_8Ball != null) {
 					ball = m_8Ball;

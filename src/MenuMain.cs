@@ -19,6 +19,7 @@ public class MenuMain : MonoBehaviour
 
 	void Start ()
 	{
+		Store.GetInstance().GiftReceived += HandleGiftReceived;
 	}
 	
 	void Update ()
