@@ -28,6 +28,8 @@ public static class Program
             string problem = Run(words);
             if (problem != null) Console.WriteLine(problem);
         }
+        // Unity writes PlayerPrefs when the application quits.
+        PlayerPrefs.Save();
     }
 
     /// <summary>Carries out one typed command; returns what is wrong with it, or null.</summary>
