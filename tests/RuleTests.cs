@@ -133,6 +133,18 @@ public class RuleTests : Harness
     }
 
     [Fact]
+    public void AiWithNoClearBallCanPickAnyOfItsBalls()
+    {
+        Game game = StartGame(GameMode.AI);
+        foreach (int n in new[] { 1, 2, 3, 4, 5 }) Do("pot " + n);
+        Do("wait 3.1");
+        SetGroup(game.PlayerB, BallTypes.Solid);
+        var findTarget = typeof(AI).GetMethod("FindTarget", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        var picked = Enumerable.Range(0, 40).Select(i => ((TargetInfo)findTarget.Invoke(game.PlayerB.GetComponent<AI>(), null)).ball.name);
+        Assert.Equal(new[] { "6", "7" }, picked.Distinct().OrderBy(n => n));
+    }
+
+    [Fact]
     public void StoreRefusesAPurchaseWithTooFewCoins()
     {
         Store store = Store.GetInstance();
