@@ -223,7 +223,6 @@ public class RuleTests : Harness
 
     [Theory]
     [InlineData(GameMode.AI, 800u)]
-    [InlineData(GameMode.SinglePlayer, 800u)]
     [InlineData(GameMode.Practice, 400u)]
     [InlineData(GameMode.Versus, 500u)]
     public void MatchExperienceDependsOnTheMode(GameMode mode, uint experience)

@@ -29,10 +29,6 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !Dead(o); }
 
-        public override bool Equals(object o) { return ReferenceEquals(this, o); }
-
-        public override int GetHashCode() { return base.GetHashCode(); }
-
         public static Object Instantiate(Object original)
         {
             var source = (GameObject)original;
