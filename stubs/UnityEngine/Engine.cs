@@ -98,17 +98,17 @@ namespace UnityEngine
             foreach (var b in Behaviours()) if (!b.started && b.enabled && Alive(b)) { b.started = true; Send(b, "Start"); }
             if (Time.timeScale > 0)
             {
-                foreach (var b in Behaviours()) if (b.started && b.enabled && Alive(b)) Send(b, "FixedUpdate");
+                Broadcast("FixedUpdate");
                 foreach (var body in Live().Select(g => g.rigidbody).Where(r => r != null)) body.Step(Time.deltaTime);
             }
-            foreach (var b in Behaviours()) if (b.started && b.enabled && Alive(b)) Send(b, "Update");
+            Broadcast("Update");
             foreach (var r in routines.ToArray())
             {
                 if (!Alive(r.owner)) routines.Remove(r);
                 else if (r.resumeAt <= time) { routines.Remove(r); Run(r); }
             }
             Labels.Clear();
-            foreach (var b in Behaviours()) if (b.started && b.enabled && Alive(b)) Send(b, "OnGUI");
+            Broadcast("OnGUI");
             var dying = doomed.ToList();
             doomed.Clear();
             Kill(dying);
@@ -136,6 +136,12 @@ namespace UnityEngine
         static List<MonoBehaviour> Behaviours()
         {
             return Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        }
+
+        // Sends a message to every started, enabled behaviour still alive when its turn comes.
+        static void Broadcast(string message)
+        {
+            foreach (var b in Behaviours()) if (b.started && b.enabled && Alive(b)) Send(b, message);
         }
 
         internal static void Wake()
