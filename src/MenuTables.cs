@@ -196,7 +196,6 @@ public class MenuTables : MonoBehaviour {
                 if (m_scrolled.x + delta.x > (m_scrollRightLimit*sizeVec.x))
                 {
                     delta.x = (m_scrollRightLimit * sizeVec.x) - m_scrolled.x;
-                    m_scrolled.x = (m_scrollRightLimit * sizeVec.x);
                 }
             }
             else if (delta.x < 0)
@@ -204,7 +203,6 @@ public class MenuTables : MonoBehaviour {
                 if (m_scrolled.x + delta.x < (m_scrollLeftLimit*sizeVec.x))
                 {
                     delta.x = (m_scrollLeftLimit * sizeVec.x) - m_scrolled.x;
-                    m_scrolled.x = (m_scrollLeftLimit * sizeVec.x);
                 }
             }
 

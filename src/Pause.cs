@@ -15,8 +15,7 @@ public class Pause : MonoBehaviour, IBXListener {
     
     void Start () {
 
-        // Time stays at zero until some other screen resets it; closing this menu does not restore
-        // it here.
+        // Time stays at zero while the menu is open; closing or leaving restores it.
         Time.timeScale = 0f;
 
         BxAds.GetInstance().AddListener(this);
@@ -139,6 +138,7 @@ public class Pause : MonoBehaviour, IBXListener {
     
     public void onAdLoseClosed() {
 
+        HUD.SetMenuDisplayedHide();
         MenuCommon.GetInstance().LoadScene("Main");
     }
     

@@ -266,6 +266,20 @@ public class RuleTests : Harness
     }
 
     [Fact]
+    public void HudPauseLeaveLetsTheNextPracticeGameRun()
+    {
+        StartGame(GameMode.Versus);
+        Do("tap Pause Button");
+        Do("tap Leave");
+        Do("tap Practice");
+        Do("tap 480 320");
+        Do("drag 700 40 400 40");
+        Do("wait 1");
+        Assert.Equal("Game", Application.loadedLevelName);
+        Assert.NotEqual(6f, Ball(0).transform.position.x);
+    }
+
+    [Fact]
     public void BallPhysicsBringsASlowBallToRest()
     {
         StartGame(GameMode.Versus);
@@ -301,6 +315,17 @@ public class RuleTests : Harness
         Do("drag 300 320 192 320");
         Assert.Equal("Tables", Application.loadedLevelName);
         Assert.Equal(new[] { 84f, 372f, 660f }, Engine.Live().Where(g => g.name == "Table(Clone)").Select(g => (float)Math.Round(g.transform.position.x * 960)));
+    }
+
+    [Fact]
+    public void TablesScrollStopsAtEachLimit()
+    {
+        Open("Main");
+        Do("tap CPU");
+        Do("drag 900 320 0 320");
+        Assert.Equal(new[] { -384f, -96f, 192f }, Engine.Live().Where(g => g.name == "Table(Clone)").Select(g => (float)Math.Round(g.transform.position.x * 960)));
+        Do("drag 100 320 900 320");
+        Assert.Equal(new[] { 192f, 480f, 768f }, Engine.Live().Where(g => g.name == "Table(Clone)").Select(g => (float)Math.Round(g.transform.position.x * 960)));
     }
 
     [Fact]
