@@ -70,6 +70,7 @@ public static class Program
                 GameObject a = Ball(words[1]);
                 GameObject b = words[0] == "pot" ? GameObject.FindGameObjectWithTag("Rack Bottom") : Ball(words[2]);
                 if (a == null || b == null) return "no such ball or pocket on the table";
+                if (words[0] == "pot") Engine.Contact(a, b.transform.parent.FindChild("Rack").gameObject);
                 Engine.Contact(a, b);
                 Engine.Frame();
                 return null;

@@ -175,9 +175,9 @@ public static class Scenes
     static void Store()
     {
         var menu = Obj("Store Menu").AddComponent<MenuStore>();
-        menu.m_cueItemPrefab = CueItem("Cue Item", true);
-        menu.m_cueItemBoughtPrefab = CueItem("Cue Item Bought", false);
-        menu.m_cueItemEquippedPrefab = CueItem("Cue Item Equipped", false);
+        menu.m_cueItemPrefab = CueItem("Cue Item", "For sale", true);
+        menu.m_cueItemBoughtPrefab = CueItem("Cue Item Bought", "Bought", false);
+        menu.m_cueItemEquippedPrefab = CueItem("Cue Item Equipped", "Equipped", false);
         menu.m_cueItemInitialPosition = new Vector3(0.14f, 0.55f, 0);
         menu.m_cueItemMargin = new Vector3(0.18f, 0, 0);
         menu.m_coinsBG = Text("Coins", 0.85f, 0.92f);
@@ -190,10 +190,11 @@ public static class Scenes
         menu.m_rewardPromptPrefab = RewardPrompt();
     }
 
-    static GameObject CueItem(string name, bool forSale)
+    static GameObject CueItem(string name, string state, bool forSale)
     {
         var root = Obj(name);
         Tex("Background", 0, 0, 150, 220, root);
+        Text("State", 0, 0.14f, state, root);
         Tex("Item", 0, 0.08f, 120, 40, root);
         Text("Name", 0, -0.1f, "", root);
         if (forSale)
@@ -252,6 +253,8 @@ public static class Scenes
         {
             characters.m_leftPortraits.Add(Tex("Character " + i, 0.06f, 0.8f, 80, 80, characters.gameObject));
             characters.m_rightPortraits.Add(Tex("Character " + i, 0.94f, 0.8f, 80, 80, characters.gameObject));
+            characters.m_leftPortraits[i - 1].gameObject.SetActive(false);
+            characters.m_rightPortraits[i - 1].gameObject.SetActive(false);
         }
         characters.m_characterABG = Tex("Character A Background", 0.06f, 0.8f, 90, 90, characters.gameObject);
         characters.m_characterBBG = Tex("Character B Background", 0.94f, 0.8f, 90, 90, characters.gameObject);

@@ -190,6 +190,7 @@ namespace UnityEngine
             if (!s_additive)
             {
                 Kill(objects.Where(g => g.transform.parent == null && !g.kept).ToList());
+                Labels.Clear();
                 Application.loadedLevelName = level;
             }
             Report("scene: " + level);
