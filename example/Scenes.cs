@@ -175,9 +175,9 @@ public static class Scenes
     static void Store()
     {
         var menu = Obj("Store Menu").AddComponent<MenuStore>();
-        menu.m_cueItemPrefab = CueItem("Cue Item", "For sale", true);
-        menu.m_cueItemBoughtPrefab = CueItem("Cue Item Bought", "Bought", false);
-        menu.m_cueItemEquippedPrefab = CueItem("Cue Item Equipped", "Equipped", false);
+        menu.m_cueItemPrefab = CueItem("Cue Item", "For sale");
+        menu.m_cueItemBoughtPrefab = CueItem("Cue Item Bought", "Bought");
+        menu.m_cueItemEquippedPrefab = CueItem("Cue Item Equipped", "Equipped");
         menu.m_cueItemInitialPosition = new Vector3(0.14f, 0.55f, 0);
         menu.m_cueItemMargin = new Vector3(0.18f, 0, 0);
         menu.m_coinsBG = Text("Coins", 0.85f, 0.92f);
@@ -190,14 +190,14 @@ public static class Scenes
         menu.m_rewardPromptPrefab = RewardPrompt();
     }
 
-    static GameObject CueItem(string name, string state, bool forSale)
+    static GameObject CueItem(string name, string state)
     {
         var root = Obj(name);
         Tex("Background", 0, 0, 150, 220, root);
         Text("State", 0, 0.14f, state, root);
         Tex("Item", 0, 0.08f, 120, 40, root);
         Text("Name", 0, -0.1f, "", root);
-        if (forSale)
+        if (state == "For sale")
         {
             Text("Price", 0, -0.14f, "", root);
             Tex("Buy", 0, -0.24f, 120, 50, root);

@@ -292,6 +292,11 @@ public class RuleTests : Harness
         Assert.Equal(Vector3.zero, body.velocity);
     }
 
+    static float[] TableXs()
+    {
+        return Engine.Live().Where(g => g.name == "Table(Clone)").Select(g => (float)Math.Round(g.transform.position.x * 960)).ToArray();
+    }
+
     [Fact]
     public void TablesShowThePromptWhenCoinsAreShort()
     {
@@ -314,7 +319,7 @@ public class RuleTests : Harness
         Do("tap CPU");
         Do("drag 300 320 192 320");
         Assert.Equal("Tables", Application.loadedLevelName);
-        Assert.Equal(new[] { 84f, 372f, 660f }, Engine.Live().Where(g => g.name == "Table(Clone)").Select(g => (float)Math.Round(g.transform.position.x * 960)));
+        Assert.Equal(new[] { 84f, 372f, 660f }, TableXs());
     }
 
     [Fact]
@@ -323,9 +328,9 @@ public class RuleTests : Harness
         Open("Main");
         Do("tap CPU");
         Do("drag 900 320 0 320");
-        Assert.Equal(new[] { -384f, -96f, 192f }, Engine.Live().Where(g => g.name == "Table(Clone)").Select(g => (float)Math.Round(g.transform.position.x * 960)));
+        Assert.Equal(new[] { -384f, -96f, 192f }, TableXs());
         Do("drag 100 320 900 320");
-        Assert.Equal(new[] { 192f, 480f, 768f }, Engine.Live().Where(g => g.name == "Table(Clone)").Select(g => (float)Math.Round(g.transform.position.x * 960)));
+        Assert.Equal(new[] { 192f, 480f, 768f }, TableXs());
     }
 
     [Fact]
