@@ -291,7 +291,7 @@ public class Game : MonoBehaviour {
 		else {
 			if (m_mode == GameMode.SinglePlayer) {
 				// A pot without fault keeps the same player, but the new turn has no ball in hand.
-				if (m_turn.ShootAgain) {
+				if (m_turn.ShootAgain && !m_turn.Fault) {
 					m_turn = new Turn(m_turn.Player, false);
 				}
 				else {
@@ -316,7 +316,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			else if (m_mode == GameMode.Versus) {
-				if (m_turn.ShootAgain) {
+				if (m_turn.ShootAgain && !m_turn.Fault) {
 					m_turn = new Turn(m_turn.Player, false);
 				}
 				else {

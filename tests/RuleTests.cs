@@ -63,6 +63,21 @@ public class RuleTests : Harness
         Assert.NotNull(Live("Game Lost(Clone)"));
     }
 
+    [Theory]
+    [InlineData(GameMode.Versus)]
+    [InlineData(GameMode.AI)]
+    public void GameScratchAfterAnOwnPotStillGivesTheNextPlayerBallInHand(GameMode mode)
+    {
+        Game game = StartGame(mode);
+        Shoot();
+        Do("hit 0 3");
+        Do("pot 3");
+        Do("pot 0");
+        Do("wait 4");
+        Assert.Same(game.PlayerB, game.Turn.Player);
+        Assert.True(game.Turn.BallInHand);
+    }
+
     [Fact]
     public void GamePotInAFaultedTurnGivesNoShotAgainNorAGroup()
     {
