@@ -213,10 +213,13 @@ public class Store
         Read ();
 
         // With no stored gift date this falls back to now, so a first run starts the 24-hour wait
-        // instead of granting a gift at once; the date string is parsed with the current culture,
-        // the same culture ToString used to write it.
-        m_receivedCoinsDate = DateTime.Parse (PlayerPrefs.GetString ("received coins", DateTime.Now.ToString ()));
-        PlayerPrefs.SetString ("received coins", m_receivedCoinsDate.ToString ());
+        // instead of granting a gift at once; so does a date that this culture cannot read, such as
+        // one written in another culture's format. The date is written in the round-trip format,
+        // which every culture reads alike.
+        if (!DateTime.TryParse (PlayerPrefs.GetString ("received coins", DateTime.Now.ToString ("o")), out m_receivedCoinsDate)) {
+            m_receivedCoinsDate = DateTime.Now;
+        }
+        PlayerPrefs.SetString ("received coins", m_receivedCoinsDate.ToString ("o"));
         PlayerPrefs.Save ();
 
     }
@@ -621,7 +624,7 @@ public class Store
             }
 
             m_receivedCoinsDate = DateTime.Now;
-            PlayerPrefs.SetString ("received coins", m_receivedCoinsDate.ToString ());
+            PlayerPrefs.SetString ("received coins", m_receivedCoinsDate.ToString ("o"));
             PlayerPrefs.Save ();
         }
     }

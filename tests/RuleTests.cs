@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using BxLib.BxAds;
 using UnityEngine;
@@ -209,6 +210,25 @@ public class RuleTests : Harness
         Assert.Equal(coins, store.Coins);
         Assert.Equal(coins - 300, received);
         Assert.True(store.TimeLeftForGift().TotalHours > (hoursAgo > 24 ? 23.9 : 0.9));
+    }
+
+    [Fact]
+    public void StoreReadsItsGiftDateAgainAfterTheCultureChanges()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            DateTime date = new DateTime(2026, 12, 14, 1, 31, 53);
+            PlayerPrefs.SetString("received coins", date.ToString());
+            new Store();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal(date, new Store().ReceivedGiftDate);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
