@@ -21,6 +21,11 @@ public class MenuMain : MonoBehaviour
 	{
 		Store.GetInstance().GiftReceived += HandleGiftReceived;
 	}
+
+	void OnDestroy ()
+	{
+		Store.GetInstance().GiftReceived -= HandleGiftReceived;
+	}
 	
 	void Update ()
 	{

@@ -83,9 +83,14 @@ public class MenuStore : MonoBehaviour {
 
         SwitchTab(StoreTabs.Cue);
 
-        // The handler is added here and never removed in this class.
+        // The handler is added here and removed when the shop is destroyed.
         Store.GetInstance().GiftReceived += HandleGiftReceived;
 	}
+
+    void OnDestroy()
+    {
+        Store.GetInstance().GiftReceived -= HandleGiftReceived;
+    }
 	
 	// Update is called once per frame
 	void Update () {

@@ -91,6 +91,12 @@ public class MenuTables : MonoBehaviour {
 
         Store.GetInstance().GiftReceived += HandleGiftReceived;
 	}
+
+    void OnDestroy()
+    {
+        Store.GetInstance().GiftReceived -= HandleGiftReceived;
+    }
+
 	// Update is called once per frame
 	void Update () {
         if (Input.GetKeyUp(KeyCode.Escape))

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using BxLib.BxAds;
 using UnityEngine;
 using Xunit;
@@ -210,6 +211,20 @@ public class RuleTests : Harness
         Assert.Equal(coins, store.Coins);
         Assert.Equal(coins - 300, received);
         Assert.True(store.TimeLeftForGift().TotalHours > (hoursAgo > 24 ? 23.9 : 0.9));
+    }
+
+    [Fact]
+    public void StoreGiftShowsOnePromptAfterTheShopAndTablesWereLeft()
+    {
+        Open("Main");
+        Do("tap Shop");
+        Do("key escape");
+        Do("tap CPU");
+        Do("key escape");
+        typeof(Store).GetField("m_receivedCoinsDate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Store.GetInstance(), DateTime.Now.AddHours(-25));
+        Engine.Frame();
+        Assert.Equal("Main", Application.loadedLevelName);
+        Assert.Single(Engine.Live(), g => g.name == "Reward Arrived Prompt(Clone)");
     }
 
     [Fact]
