@@ -104,7 +104,8 @@ public class AI : Player {
 			balls = m_strippedBalls;
 			ballTag = "Stripped Ball";
 		} else {
-			// Before a ball type is assigned, both groups are candidates and ballTag stays empty.
+			// Before a ball type is assigned, both groups are candidates and ballTag stays empty, so
+			// the checks below also accept any candidate ball.
 			balls = new List<GameObject>();
 			balls.AddRange(m_solidBalls);
 			balls.AddRange(m_strippedBalls);
@@ -119,7 +120,7 @@ public class AI : Player {
 			// Skips the ball if the first thing the cue ball would touch on the way is not of our
 			// group.
 			if (Physics.SphereCast(ray, m_whiteBall.GetComponent<SphereCollider>().radius, out hit, 64.0f, layerMask)) {
-				if (hit.collider.gameObject.tag != ballTag) {
+				if (hit.collider.gameObject.tag != ballTag && !balls.Contains(hit.collider.gameObject)) {
 					continue;			
 				}
 			}
@@ -136,7 +137,7 @@ public class AI : Player {
 			foreach (RaycastHit otherHit in hits) {
 				// Any hit that is neither our group nor the ball itself counts as a blocker and
 				// rejects this target.
-				if (otherHit.collider.gameObject.tag != ballTag && otherHit.collider.gameObject != balls[i]) {
+				if (otherHit.collider.gameObject.tag != ballTag && !balls.Contains(otherHit.collider.gameObject)) {
 					passed = true;
 					break;
 				}

@@ -162,6 +162,15 @@ public class RuleTests : Harness
     }
 
     [Fact]
+    public void AiWithNoGroupYetPicksAClearBall()
+    {
+        Game game = StartGame(GameMode.AI);
+        var findTarget = typeof(AI).GetMethod("FindTarget", BindingFlags.Instance | BindingFlags.NonPublic);
+        var picked = Enumerable.Range(0, 40).Select(i => ((TargetInfo)findTarget.Invoke(game.PlayerB.GetComponent<AI>(), null)).ball.name);
+        Assert.Equal(new[] { "15" }, picked.Distinct());
+    }
+
+    [Fact]
     public void StoreRefusesAPurchaseWithTooFewCoins()
     {
         Store store = Store.GetInstance();
