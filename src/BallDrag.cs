@@ -45,8 +45,12 @@ public class BallDrag : MonoBehaviour {
 
         m_downPosition = Camera.main.ScreenToWorldPoint(position);
 
+        // Before the first shot the ball cannot go below x = 6.
+        if (!Match.GetInstance().FirstShootDone && m_downPosition.x < 6)
+            m_downPosition.x = 6;
+
         Ray ray = new Ray(m_downPosition, Vector3.down);
-        // A 0.45 sphere cast straight down from the touch point tests the spot under the finger.
+        // A 0.45 sphere cast straight down from that point tests the spot the ball would take.
         RaycastHit[] hits = Physics.SphereCastAll(ray, 0.45f);    //0.45
 
         foreach (RaycastHit hit in hits)
@@ -68,10 +72,6 @@ public class BallDrag : MonoBehaviour {
                 isBed = true;
             }
         }
-        
-        // Before the first shot the ball cannot go below x = 6.
-        if (!Match.GetInstance().FirstShootDone && m_downPosition.x < 6)
-            m_downPosition.x = 6;
 
 
 
@@ -101,7 +101,8 @@ public class BallDrag : MonoBehaviour {
 
     private void OnClickUp(Vector3 position)
     {
-        EndDrag();
+        if (m_drag)
+            EndDrag();
     }
 
     private void StartDrag(Vector3 position)

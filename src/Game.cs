@@ -152,7 +152,7 @@ public class Game : MonoBehaviour {
 	void FixedUpdate() {
 		// While the cue is hidden the aim follows the white ball's own yaw; once it is shown, the
 		// player's rotation is kept.
-		if (!m_cue.activeSelf) {
+		if (!m_cue.activeInHierarchy) {
 			m_wbRotational.transform.eulerAngles = new Vector3(0, m_whiteBall.transform.eulerAngles.y, 0);
 		}
 

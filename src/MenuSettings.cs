@@ -139,6 +139,9 @@ public class MenuSettings : MonoBehaviour {
         // the ON and OFF textures share one spot and only one is visible at a time.
         if (m_soundON.HitTest(position) && m_soundON.enabled)
         {
+            if (consentPopUpVisible)
+                return;
+
             AudioListener.volume = 0.0f;
             m_soundON.enabled = false;
             m_soundOFF.enabled = true;
