@@ -149,6 +149,14 @@ public class RuleTests : Harness
         Assert.False(game.Turn.BallInHand);
     }
 
+    /// <summary>The balls the computer's target search picks in 40 tries, by name.</summary>
+    static string[] AiPicks(Game game)
+    {
+        var findTarget = typeof(AI).GetMethod("FindTarget", BindingFlags.Instance | BindingFlags.NonPublic);
+        var picked = Enumerable.Range(0, 40).Select(i => ((TargetInfo)findTarget.Invoke(game.PlayerB.GetComponent<AI>(), null)).ball.name);
+        return picked.Distinct().OrderBy(n => n).ToArray();
+    }
+
     [Fact]
     public void AiWithNoClearBallCanPickAnyOfItsBalls()
     {
@@ -156,18 +164,13 @@ public class RuleTests : Harness
         foreach (int n in new[] { 1, 2, 3, 4, 5 }) Do("pot " + n);
         Do("wait 3.1");
         SetGroup(game.PlayerB, BallTypes.Solid);
-        var findTarget = typeof(AI).GetMethod("FindTarget", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        var picked = Enumerable.Range(0, 40).Select(i => ((TargetInfo)findTarget.Invoke(game.PlayerB.GetComponent<AI>(), null)).ball.name);
-        Assert.Equal(new[] { "6", "7" }, picked.Distinct().OrderBy(n => n));
+        Assert.Equal(new[] { "6", "7" }, AiPicks(game));
     }
 
     [Fact]
     public void AiWithNoGroupYetPicksAClearBall()
     {
-        Game game = StartGame(GameMode.AI);
-        var findTarget = typeof(AI).GetMethod("FindTarget", BindingFlags.Instance | BindingFlags.NonPublic);
-        var picked = Enumerable.Range(0, 40).Select(i => ((TargetInfo)findTarget.Invoke(game.PlayerB.GetComponent<AI>(), null)).ball.name);
-        Assert.Equal(new[] { "15" }, picked.Distinct());
+        Assert.Equal(new[] { "15" }, AiPicks(StartGame(GameMode.AI)));
     }
 
     [Fact]
