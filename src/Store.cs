@@ -203,9 +203,9 @@ public class Store
 
         // Characters 1 and 2 are always granted and assigned as the defaults for players A and B;
         // this does not read any stored choice.
-        m_characterA = FindCharacterTicket (1);
+        m_characterA = FindCharacterTicket (CharacterIds.Ipsiloneddi);
         BuyTicket_Free (m_characterA);
-        m_characterB = FindCharacterTicket (2);
+        m_characterB = FindCharacterTicket (CharacterIds.SecretaryODell);
         BuyTicket_Free (m_characterB);
 
         // Must follow the free grants above: Read only ever sets Bought to true, so it never
@@ -616,10 +616,10 @@ public class Store
         // Days counts whole days, so the gift needs a full 24 hours since the last one; a clock
         // set back gives a negative span and no gift.
         if (TimeElapsedSinceGift ().Days > 0) {
-            GainCoins (200);
+            GainCoins (Configuration.COINS_RECEIVED_PER_DAY);
 
             if (GiftReceived != null) {
-                // Passes the 200 just recorded by GainCoins.
+                // Passes the amount just recorded by GainCoins.
                 GiftReceived (CoinsGained);
             }
 
