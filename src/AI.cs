@@ -22,7 +22,7 @@ public class AI : Player {
 	
 	void Start () {
 		m_strippedBalls = new List<GameObject>(GameObject.FindGameObjectsWithTag("Stripped Ball"));
-		m_solidBalls = new List<GameObject>(GameObject.FindGameObjectsWithTag("Solid Ball"));;
+		m_solidBalls = new List<GameObject>(GameObject.FindGameObjectsWithTag("Solid Ball"));
 		
 		m_holes = new List<GameObject>(GameObject.FindGameObjectsWithTag("Hole Ray"));
 		m_whiteBall = GameObject.FindGameObjectWithTag("White Ball");
@@ -71,7 +71,7 @@ public class AI : Player {
 		// Lists are re-read on every search because potted balls are destroyed after their death
 		// time.
 		m_strippedBalls = new List<GameObject>(GameObject.FindGameObjectsWithTag("Stripped Ball"));
-		m_solidBalls = new List<GameObject>(GameObject.FindGameObjectsWithTag("Solid Ball"));;
+		m_solidBalls = new List<GameObject>(GameObject.FindGameObjectsWithTag("Solid Ball"));
 		m_whiteBall = GameObject.FindGameObjectWithTag("White Ball");
 		
 		// Iterating backwards keeps RemoveAt from skipping the element that shifts into the freed

@@ -676,7 +676,7 @@ public class Game : MonoBehaviour {
 		}
 
 		// A loss gives half the match experience, using integer division: 7 becomes 3.
-		User.GetInstance().GainExperience(((uint)Match.GetInstance().CalculateExperience()) / 2);
+		User.GetInstance().GainExperience(Match.GetInstance().CalculateExperience() / 2);
 		Store.GetInstance().GainCoins(0);
 		
 		Instantiate(m_gameLost);
@@ -693,7 +693,7 @@ public class Game : MonoBehaviour {
 			return;
 		}
 
-		User.GetInstance().GainExperience(((uint)Match.GetInstance().CalculateExperience()));
+		User.GetInstance().GainExperience(Match.GetInstance().CalculateExperience());
 		Store.GetInstance().GainCoins(Match.GetInstance().Prize);
 		
 		if (m_mode == GameMode.Versus) {

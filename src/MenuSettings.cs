@@ -199,7 +199,7 @@ public class MenuSettings : MonoBehaviour {
 				consentPopUpVisible = true;
 			}
 		}
-		else if(revokeNo.HitTest((position)))
+		else if(revokeNo.HitTest(position))
 		{
 			// The popup buttons are hit-tested even while the popup is hidden, so the active check
 			// stops presses that cannot be seen.
@@ -208,7 +208,7 @@ public class MenuSettings : MonoBehaviour {
 				consentPopUpVisible = false;
 			}
 		}
-		else if(revokeYes.HitTest((position)))
+		else if(revokeYes.HitTest(position))
 		{
 			if(revokeYes.active){
 				RevokeConsent();
