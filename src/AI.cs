@@ -132,18 +132,18 @@ public class AI : Player {
 			Ray ray2 = new Ray(balls[i].transform.position, direction2);
 			RaycastHit[] hits = Physics.SphereCastAll(ray2, balls[i].GetComponent<SphereCollider>().radius, 32.0f, layerMask);
 			
-			bool passed = false;
+			bool blocked = false;
 			
 			foreach (RaycastHit otherHit in hits) {
 				// Any hit that is neither our group nor the ball itself counts as a blocker and
 				// rejects this target.
 				if (otherHit.collider.gameObject.tag != ballTag && !balls.Contains(otherHit.collider.gameObject)) {
-					passed = true;
+					blocked = true;
 					break;
 				}
 			}
 			
-			if (passed) {
+			if (blocked) {
 				continue;
 			}
 			

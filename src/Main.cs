@@ -11,9 +11,9 @@ public class Main : MonoBehaviour, IBXListener
 	void Start ()
 	{
 		BxAds.GetInstance().AddListener(this);
-		StartCoroutine(example());
+		StartCoroutine(WaitAndNotifyLoaded());
 	}
-	IEnumerator example() {
+	IEnumerator WaitAndNotifyLoaded() {
 		//Wait for 4 second
 		
 		yield return new WaitForSeconds(4);

@@ -92,10 +92,10 @@ public class Pause : MonoBehaviour, IBXListener {
 
             hud.GetComponent<HUD>().enabled = false;
 
-            GUITexture[] works = hud.GetComponentsInChildren<GUITexture>();
+            GUITexture[] textures = hud.GetComponentsInChildren<GUITexture>();
 
-            foreach(GUITexture work in works){
-                work.enabled = false;
+            foreach(GUITexture texture in textures){
+                texture.enabled = false;
             }
 
             GUIText[] texts = hud.GetComponentsInChildren<GUIText>();

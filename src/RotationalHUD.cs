@@ -145,26 +145,26 @@ public class RotationalHUD : MonoBehaviour {
         if(!m_rotationEnabled)
             return;
 
-        Vector3 touch = Camera.mainCamera.WorldToScreenPoint(m_rotationObject.transform.position);
+        Vector3 objectOnScreen = Camera.mainCamera.WorldToScreenPoint(m_rotationObject.transform.position);
 
         if(m_touchLastPosition == position)
             return;
 
         float angle = m_rotationObject.transform.eulerAngles.y;
         
-        Vector3 obj = position - touch;
+        Vector3 offset = position - objectOnScreen;
         Vector2 screen = new Vector3(Screen.width,Screen.height);
         
         // Damping shrinks as the finger moves away from the object: a drag at half the screen
         // diagonal moves at half speed, and beyond the diagonal it reverses.
-        float reductor = 1 - obj.magnitude / screen.magnitude;
+        float reductor = 1 - offset.magnitude / screen.magnitude;
 
         
         // The sign depends on the quadrant around the object so a drag turns the cue the same way
         // as circling it with the finger.
-        if(position.y < touch.y) {
+        if(position.y < objectOnScreen.y) {
 
-            if (position.x < touch.x) {
+            if (position.x < objectOnScreen.x) {
                 angle -= (position.x - m_touchLastPosition.x) * reductor * m_sensibility;
                 angle += (position.y - m_touchLastPosition.y) * reductor * m_sensibility;
             }
@@ -173,7 +173,7 @@ public class RotationalHUD : MonoBehaviour {
             }
         }
         else {
-            if(position.x > touch.x) {
+            if(position.x > objectOnScreen.x) {
                 angle += (position.x - m_touchLastPosition.x) * reductor * m_sensibility;
                 angle -= (position.y - m_touchLastPosition.y) * reductor * m_sensibility;
             }
