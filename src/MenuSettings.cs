@@ -45,9 +45,9 @@ public class MenuSettings : MonoBehaviour {
 			m_soundOFF.enabled = false;
 		}
 
-        // Defaults to 1 when no preference is stored; the stored int is cast straight to the enum,
+        // Defaults to Normal when no preference is stored; the stored int is cast straight to the enum,
         // so an out-of-range value matches no case and leaves every sensitivity button as it was.
-        SwitchSensitivity((CueSensitivity)PlayerPrefs.GetInt("sens", 1));
+        SwitchSensitivity((CueSensitivity)PlayerPrefs.GetInt("sens", (int)CueSensitivity.Normal));
 
         m_coins.text = Store.GetInstance().Coins.ToString();
 

@@ -71,8 +71,8 @@ public class RotationalHUD : MonoBehaviour {
 
         m_dot = GameObject.Find("Laser Dot"); 
 
-        // The saved value is cast directly to the enum; 1 is the default when nothing is stored.
-        Sensitivity = (CueSensitivity)PlayerPrefs.GetInt("sens", 1);
+        // The saved value is cast directly to the enum; Normal is the default when nothing is stored.
+        Sensitivity = (CueSensitivity)PlayerPrefs.GetInt("sens", (int)CueSensitivity.Normal);
     }
 
     void Update () {
